@@ -258,9 +258,8 @@ namespace ObtaRel.CoreTech.Interface
           continue;
         }
 
-        // One non-punctuation character before "..." splits into that character then "...", e.g.
-        // "a..." to "a", "...".
-        Match m = SharedUtils.MatchRegex(@"^([^…!?,:;'.{}\[\]()<>""])([.]{3})$", word);
+        // A word before "..." splits into that word then "...", e.g. "a..." to "a", "...".
+        Match m = SharedUtils.MatchRegex(@"^([^…!?,:;'.{}\[\]()<>""]+)([.]{3})$", word);
         if (m.Success)
         {
           postAppend.Insert(0, m.Groups[2].Value);
@@ -313,16 +312,13 @@ namespace ObtaRel.CoreTech.Interface
           }
           if (string.CompareOrdinal(s2, @".") == 0 && SharedUtils.MatchRegex(@"[^…!?,:;'.{}\[\]()<>""]$", p).Success)//word ends with "." (but no opening chars)
           {
-            string p0 = p.Remove(p.Length - 1);
             // "...", listed abbreviations and one-letter tokens keep their final "." joined.
-            if (string.CompareOrdinal(p0, @"..") == 0 || m_sentenceSeparator.IsAbbreviation(word) || p.Length == 1)
+            if (string.CompareOrdinal(p, @"..") == 0 || m_sentenceSeparator.IsAbbreviation(word) || p.Length == 1)
             {
-              word = p;
               break;// avoid adding the "." to the token p processing of abbr. and ENUM-chars 
             }
             if (m_testInitials.IsMatch(p))//the word is a series of initials preceding the final "."
             {
-              word = p;
               break;
             }
             // At the end of the line, or before a line break token, the "." is split off as its
@@ -333,19 +329,17 @@ namespace ObtaRel.CoreTech.Interface
               postAppend.Insert(0, s2);
               break;
             }
-            if (p0.Length == 1 && Char.IsUpper(p0[0]))//word is just a single initial with a "."
+            if (p.Length == 1 && Char.IsUpper(p[0]))//word is just a single initial with a "."
             {
-              word = p;
               break;
             }
             // Dotted inner words such as "e.g." keep their final "." unless they look like a URL
             // or an email address, which lose it.
-            if (SharedUtils.MatchRegex("\\p{L}\\.\\p{L}", p0).Success)
+            if (SharedUtils.MatchRegex("\\p{L}\\.\\p{L}", p).Success)
             {
-              if (!SharedUtils.MatchRegex(@"^[\w]+:\/\/[\w._-]+$", p0).Success &&
-                !SharedUtils.MatchRegex(@"^[\w._-]+@[\w._-]+$", p0).Success)
+              if (!SharedUtils.MatchRegex(@"^[\w]+:\/\/[\w._-]+$", p).Success &&
+                !SharedUtils.MatchRegex(@"^[\w._-]+@[\w._-]+$", p).Success)
               {
-                word = p;
                 break;
               }
               else

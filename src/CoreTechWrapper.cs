@@ -134,7 +134,7 @@ namespace ObtaRel.CoreTech.Interface
 
                     // Both morph flags are false, so the tool runs as the final stage and writes
                     // its own output file.
-                    m_toolToRun.ProcessFile(inputFile, args.OutputAllFiles, false, false);
+                    m_toolToRun.ProcessFile(inputFile, args.OutputAllFiles || args.CoreTechType == CoreTechs.Tokeniser || args.CoreTechType == CoreTechs.Sentenciser, false, false);
                     if (m_toolBackgroundWorker != null && m_toolBackgroundWorker.CancellationPending)
                     {
                         // need to at least cancel from here now that tool has finished processing

@@ -24,7 +24,7 @@ namespace ObtaRel.CoreTech.Interface
     /// sentence-initial.
     /// </summary>
     private string m_testInitCap = @"^([A-Z]|[\\]}\)>\""”“`’'])";
-    private string m_testInitials = @"^([\p{L}\p{N}]+\.)+$";
+    private string m_testInitials = @"^([\p{L}\p{N}]\.)+$";
     private string m_replacePunctStart = @"^[…!?,:;{}\\[\\]()<>\\/\""”“'`’]+";
     private string m_replacePunctEnd = @"[…!?,:;{}\\[\\]()<>\\/\""”“'`’]+$";
     private string m_splitTokens = @"[\s]+";

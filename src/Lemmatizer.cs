@@ -218,6 +218,11 @@ namespace ObtaRel.CoreTech.Interface
             return m_lemmetisedTokens.ToArray();
         }
 
+        public string[] ProcessString(string textToProcess)
+        {
+            throw new System.NotSupportedException();
+        }
+
         private void m_tokeniser_WriteProgress(object sender, CoreTechEventArgs e)
         {
             if (WriteProgress != null)

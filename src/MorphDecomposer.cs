@@ -234,6 +234,11 @@ namespace ObtaRel.CoreTech.Interface
             return morphDecomposedTokens.ToArray();
         }
 
+        public string[] ProcessString(string textToProcess)
+        {
+            throw new System.NotSupportedException();
+        }
+
         private void m_lemmatizer_WriteProgress(object sender, CoreTechEventArgs e)
         {
             if (WriteProgress != null)

@@ -85,7 +85,7 @@ namespace ObtaRel.CoreTech.Interface
             StringBuilder usage = new StringBuilder("Commandline tool to run the respective ObtaRel core technologies.");
             usage.AppendLine();
             usage.AppendLine("Usage: NCHLT-Taggers.exe -i <InputTextFiles> -l <Language> -c <CoreTech>");
-            usage.AppendLine("\te.g. NCHLT-Taggers.exe -i isiZulu.Input.txt -l ZU -c PC");
+            usage.AppendLine("\te.g. NCHLT-Taggers.exe -i isiZulu.Input.txt -l ZU -c token");
             usage.Append("\t");
             usage.Append("-i|input\tInput text file(s) to process for the particular language.");
             usage.AppendLine("To run multiple files, separate file paths with a \';\'");
@@ -217,6 +217,7 @@ namespace ObtaRel.CoreTech.Interface
                 }
             }
 
+            cmdArgs.UnknownArguments = unknownArguments.ToString();
             return cmdArgs;
         }
 
@@ -245,7 +246,7 @@ namespace ObtaRel.CoreTech.Interface
 
         private void wrapper_IllegalFileForProcessing(object sender, CoreTechEventArgs e)
         {
-            Console.WriteLine("The file: " + e.CurrentFile.FullName + Environment.NewLine + " appears to be previously processed. To ensure the processes completes testinngggggg correctly, the input should follow the entire training pipeline." + Environment.NewLine + "Please select a valid file for input.");
+            Console.WriteLine("The file: " + e.CurrentFile.FullName + Environment.NewLine + " appears to be previously processed. To ensure the processes completes correctly, the input should follow the entire training pipeline." + Environment.NewLine + "Please select a valid file for input.");
 
             // Only the Y key continues with a file that looks already processed. Any other key
             // cancels.
