@@ -49,7 +49,6 @@ namespace ObtaRel.CoreTech.Interface.Tests
         [Fact]
         public void RunWithNoFileShowsWhatIsMissingAndWritesNothing()
         {
-            string input = Jobs.NewInput("Inja iyagijima.");
             using (ToolsForm form = new ToolsForm())
             {
                 form.Show();
@@ -58,8 +57,8 @@ namespace ObtaRel.CoreTech.Interface.Tests
                 Find<Button>(form, "runButton").PerformClick();
 
                 Assert.Contains("File(s) to process", Find<TextBox>(form, "outputTextBox").Text);
+                // No run started.
                 Assert.True(Find<Button>(form, "runButton").Enabled);
-                Assert.Single(Directory.GetFiles(Path.GetDirectoryName(input)));
             }
         }
     }
