@@ -15,18 +15,18 @@ namespace ObtaRel.CoreTech.Interface
     private bool m_fIsCancelled = false;
     private ILanguageInfo m_languageInfo;
 
-    private string m_normaliseEnclitic = @"(^|\\s+(?:\\w+)?|[\\[{(<\""”“`’])[’`]([nkste]\\s+)";
+    private string m_normaliseEnclitic = @"(^|\s+(?:\w+)?|[\[{(<\""”“`’])[’`]([nkste]\s+)";
     private string m_normaliseDimin = @"(\w+)[’`](\w+)";
-    private string m_testFinalPunct = @"[….!?]([\]}\)>\""”“]|\\.{2,})?$";
+    private string m_testFinalPunct = @"[….!?]([\]}\)>\""”“]|\.{2,})?$";
     private string m_testDigit = @"^((\d|i|I)+\.)+$";
     /// <summary>
     /// A next token counts as sentence-initial if its first uppercase letter follows only lowercase
     /// letters, or it starts with a closing bracket or quote.
     /// </summary>
-    private string m_testInitCap = @"^([a-z]*[A-Z]|[\\]}\)>\""”“`’'])";
+    private string m_testInitCap = @"^([a-z]*[A-Z]|[\]}\)>\""”“`’'])";
     private string m_testInitials = @"^([\p{L}\p{N}]\.)+$";
-    private string m_replacePunctStart = @"^[…!?,:;{}\\[\\]()<>\\/\""”“'`’]+";
-    private string m_replacePunctEnd = @"[…!?,:;{}\\[\\]()<>\\/\""”“'`’]+$";
+    private string m_replacePunctStart = @"^[…!?,:;{}\[\]()<>\/\""”“'`’]+";
+    private string m_replacePunctEnd = @"[…!?,:;{}\[\]()<>\/\""”“'`’]+$";
     private string m_splitTokens = @"[\s]+";
 
     public ConjunctiveSentenciser(ILanguageInfo langInfo, Languages lang)

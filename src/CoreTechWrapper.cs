@@ -15,7 +15,7 @@ namespace ObtaRel.CoreTech.Interface
         private BackgroundWorker m_toolBackgroundWorker;
 
         /// <summary>
-        /// Returns false only when cancellation is pending after a file has been processed, and
+        /// Returns false when cancellation is pending before or after a file is processed, and
         /// true otherwise. Any exception is rethrown wrapped, with the class name as its message.
         /// </summary>
         public bool Run(CoreTechArguments args, BackgroundWorker bw = null, DoWorkEventArgs e = null)
@@ -90,6 +90,7 @@ namespace ObtaRel.CoreTech.Interface
                     if (m_toolBackgroundWorker != null && m_toolBackgroundWorker.CancellationPending)
                     {
                         e.Cancel = true;
+                        return false;
                     }
 
                     FileInfo inputFile = new FileInfo(fileToProcess);

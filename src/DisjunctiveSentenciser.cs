@@ -15,18 +15,18 @@ namespace ObtaRel.CoreTech.Interface
     private bool m_fIsCancelled = false;
     private ILanguageInfo m_languageInfo;
 
-    private string m_normaliseEnclitic = @"(^|\\s+(?:\\w+)?|[\\[{(<\""”“`’])[’`]([nkste]\\s+)";
+    private string m_normaliseEnclitic = @"(^|\s+(?:\w+)?|[\[{(<\""”“`’])[’`]([nkste]\s+)";
     private string m_normaliseDimin = @"(\w+)[’`](\w+)";
-    private string m_testFinalPunct = @"[….!?]([\]}\)>\""”“]|\\.{2,})?$";
+    private string m_testFinalPunct = @"[….!?]([\]}\)>\""”“]|\.{2,})?$";
     private string m_testDigit = @"^((\d|i|I)+\.)+$";
     /// <summary>
     /// Only an ASCII capital first letter, or a closing bracket or quote, marks the next token as
     /// sentence-initial.
     /// </summary>
-    private string m_testInitCap = @"^([A-Z]|[\\]}\)>\""”“`’'])";
+    private string m_testInitCap = @"^([A-Z]|[\]}\)>\""”“`’'])";
     private string m_testInitials = @"^([\p{L}\p{N}]\.)+$";
-    private string m_replacePunctStart = @"^[…!?,:;{}\\[\\]()<>\\/\""”“'`’]+";
-    private string m_replacePunctEnd = @"[…!?,:;{}\\[\\]()<>\\/\""”“'`’]+$";
+    private string m_replacePunctStart = @"^[…!?,:;{}\[\]()<>\/\""”“'`’]+";
+    private string m_replacePunctEnd = @"[…!?,:;{}\[\]()<>\/\""”“'`’]+$";
     private string m_splitTokens = @"[\s]+";
 
     public DisjunctiveSentenciser(ILanguageInfo langInfo, Languages lang)

@@ -122,11 +122,11 @@ namespace ObtaRel.CoreTech.Interface
             // instead of going beside the input.
             if (morphTagger | morphDecomposer)
             {
-                switchStr = " -i " + marmotFormattedOutputFile + " -o ./Temp/timbl-formatted." + LanguageInfo.ToString() + ".txt -l \"" + tempout + "\"";
+                switchStr = " -i \"" + marmotFormattedOutputFile + "\" -o ./Temp/timbl-formatted." + LanguageInfo.ToString() + ".txt -l \"" + tempout + "\"";
             }
             else
             {
-                switchStr = " -i " + marmotFormattedOutputFile + " -o ./Temp/timbl-formatted." + LanguageInfo.ToString() + ".txt -l \"" + fileToWrite + "\"";
+                switchStr = " -i \"" + marmotFormattedOutputFile + "\" -o ./Temp/timbl-formatted." + LanguageInfo.ToString() + ".txt -l \"" + fileToWrite + "\"";
             }
 
             if (printOutput)
@@ -146,6 +146,7 @@ namespace ObtaRel.CoreTech.Interface
                 p.Start();
                 // Waits so the conversion script reads the complete prediction file.
                 p.WaitForExit();
+                p.Dispose();
 
                 string LOCATION_OF_SCRIPTS1 = @"./Scripts";
                 string SCRIPT_TO_RUN1 = @"script.[1]-[A-B]Conversion.exe";
@@ -162,6 +163,7 @@ namespace ObtaRel.CoreTech.Interface
                 p1.StartInfo = i1;
                 p1.Start();
                 p1.WaitForExit();
+                p1.Dispose();
             }
             else
             {
@@ -170,13 +172,14 @@ namespace ObtaRel.CoreTech.Interface
                 i.WindowStyle = ProcessWindowStyle.Hidden;
                 i.FileName = "java";
                 i.Arguments = "-cp ./Scripts/marmot.jar marmot.morph.cmd.Annotator -model-file ./Main/Tagger/" + LanguageInfo.ToString() + "-UPOS-FULL.tagger -lemmatizer-file ./Main/Lemmatizer/" + LanguageInfo.ToString()
-                    + "-UPOS-FULL.lemming -test-file form-index=0,./Temp/Tokeniser." + LanguageInfo.ToString() + "." + fileToProcess.Name + " -pred-file "
-                    + "./Temp/" + CoreTechNameString + "." + LanguageInfo.ToString() + ".marmot." + fileToProcess.Name;
+                    + "-UPOS-FULL.lemming -test-file form-index=0,\"./Temp/Tokeniser." + LanguageInfo.ToString() + "." + fileToProcess.Name + "\" -pred-file \""
+                    + "./Temp/" + CoreTechNameString + "." + LanguageInfo.ToString() + ".marmot." + fileToProcess.Name + "\"";
                 System.Console.WriteLine(i.Arguments);
 
                 p.StartInfo = i;
                 p.Start();
                 p.WaitForExit();
+                p.Dispose();
 
                 string LOCATION_OF_SCRIPTS1 = @"./Scripts";
                 string SCRIPT_TO_RUN1 = @"script.[1]-[A-B]Conversion.exe";
@@ -191,6 +194,7 @@ namespace ObtaRel.CoreTech.Interface
                 p1.StartInfo = i1;
                 p1.Start();
                 p1.WaitForExit();
+                p1.Dispose();
             }
             //delete files created from tagger
             if (!morphTagger && !morphDecomposer)
@@ -205,8 +209,8 @@ namespace ObtaRel.CoreTech.Interface
 
 
 
-            // Results go to the output file, and the array returned here holds no tokens.
-            m_lemmetisedTokens = new List<string>();
+            // The lemmas are read back from the file the converter wrote.
+            m_lemmetisedTokens = new List<string>(File.ReadAllLines(printOutput || !(morphTagger | morphDecomposer) ? fileToWrite : tempout));
             if (WriteProgress != null)
             {
                 CoreTechEventArgs arg = new CoreTechEventArgs(null);

@@ -110,11 +110,11 @@ namespace ObtaRel.CoreTech.Interface
             // final file.
             if (morphTagger)
             {
-                switchStr = " -i " + lemFile + " -o" + " ./Temp/marmot-formatted." + LanguageInfo.ToString() + ".txt -u \"" + outputFile + "\"";
+                switchStr = " -i \"" + lemFile + "\" -o" + " ./Temp/marmot-formatted." + LanguageInfo.ToString() + ".txt -u \"" + outputFile + "\"";
             }
             else
             {
-                switchStr = " -i " + lemFile + " -o" + " ./Temp/marmot-formatted." + LanguageInfo.ToString() + ".txt -u \"" + fileToWrite + "\"";
+                switchStr = " -i \"" + lemFile + "\" -o" + " ./Temp/marmot-formatted." + LanguageInfo.ToString() + ".txt -u \"" + fileToWrite + "\"";
 
             }
             if (printOutput)
@@ -134,6 +134,7 @@ namespace ObtaRel.CoreTech.Interface
                 process.StartInfo = i;
                 process.Start();
                 process.WaitForExit();
+                process.Dispose();
 
                 string LOCATION_OF_SCRIPTS = @"./Scripts";
                 string SCRIPT_TO_RUN = @"script.[2]-[C]Conversion.exe";
@@ -150,6 +151,7 @@ namespace ObtaRel.CoreTech.Interface
                 process1.StartInfo = i1;
                 process1.Start();
                 process1.WaitForExit();
+                process1.Dispose();
             }
             else
             {
@@ -160,12 +162,13 @@ namespace ObtaRel.CoreTech.Interface
                 ProcessStartInfo i = new ProcessStartInfo();
                 i.WindowStyle = ProcessWindowStyle.Hidden;
                 i.FileName = formDecomCmd;
-                i.Arguments = " -a3 -mO -w1 -k1 -i ./Main/MorphDecomposer/" + LanguageInfo.ToString() + "-timbl-FULL.tree -t ./Temp/timbl-formatted." + LanguageInfo.ToString() + ".txt -o " + lemFile;
+                i.Arguments = " -a3 -mO -w1 -k1 -i ./Main/MorphDecomposer/" + LanguageInfo.ToString() + "-timbl-FULL.tree -t ./Temp/timbl-formatted." + LanguageInfo.ToString() + ".txt -o \"" + lemFile + "\"";
                 System.Console.WriteLine(i.Arguments);
 
                 process.StartInfo = i;
                 process.Start();
                 process.WaitForExit();
+                process.Dispose();
 
                 string LOCATION_OF_SCRIPTS = @"./Scripts";
                 string SCRIPT_TO_RUN = @"script.[2]-[C]Conversion.exe";
@@ -180,6 +183,7 @@ namespace ObtaRel.CoreTech.Interface
                 process1.StartInfo = i1;
                 process1.Start();
                 process1.WaitForExit();
+                process1.Dispose();
 
             }
 
@@ -192,7 +196,7 @@ namespace ObtaRel.CoreTech.Interface
                     File.Delete(file);
                 }
             }
-            List<string> morphDecomposedTokens = new List<string>();
+            List<string> morphDecomposedTokens = new List<string>(File.ReadAllLines(printOutput || !morphTagger ? fileToWrite : outputFile));
             List<string> document = new List<string>();
 
             int i2 = 0;

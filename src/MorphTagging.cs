@@ -148,6 +148,7 @@ namespace ObtaRel.CoreTech.Interface
                 proc.StartInfo = info;
                 proc.Start();
                 proc.WaitForExit();
+                proc.Dispose();
 
                 string scriptsPath = "./Scripts";
                 string convertersFilename = "script.[3]-[D]Conversion.exe";
@@ -164,6 +165,7 @@ namespace ObtaRel.CoreTech.Interface
                 procConcordance.StartInfo = infoConcordance;
                 procConcordance.Start();
                 procConcordance.WaitForExit();
+                procConcordance.Dispose();
             }
             else
             {
@@ -177,6 +179,7 @@ namespace ObtaRel.CoreTech.Interface
                 proc.StartInfo = info;
                 proc.Start();
                 proc.WaitForExit();
+                proc.Dispose();
 
                 string scriptsPath = "./Scripts";
                 string convertersFilename = "script.[3]-[D]Conversion.exe";
@@ -185,20 +188,19 @@ namespace ObtaRel.CoreTech.Interface
                 ProcessStartInfo infoConcordance = new ProcessStartInfo();
                 infoConcordance.WindowStyle = ProcessWindowStyle.Hidden;
                 infoConcordance.FileName = convertersFullPath;
-                // These paths are unquoted, so a file name containing spaces splits into separate
-                // arguments here.
-                infoConcordance.Arguments = " -i " + morphTaggerOutputFilename + " -t ./Temp/marmot-formatted." + LanguageInfo.ToString() + ".txt -r ./Main/Replacement-lists/" + LanguageInfo.ToString() + "-lookup.txt -u \"" + finalOutputFilename + "\"";
+                infoConcordance.Arguments = " -i \"" + morphTaggerOutputFilename + "\" -t ./Temp/marmot-formatted." + LanguageInfo.ToString() + ".txt -r ./Main/Replacement-lists/" + LanguageInfo.ToString() + "-lookup.txt -u \"" + finalOutputFilename + "\"";
                 Console.WriteLine(infoConcordance.FileName + infoConcordance.Arguments);
                 procConcordance.StartInfo = infoConcordance;
                 procConcordance.Start();
                 procConcordance.WaitForExit();
+                procConcordance.Dispose();
             }
             // Empty and delete all remaining files in Temp.
             string[] tempFiles = Directory.GetFiles("./Temp");
             for (int i = 0; i < tempFiles.Length; i++)
                 File.Delete(tempFiles[i]);
             
-            var sentenceTokens = new List<string>();
+            var sentenceTokens = new List<string>(File.ReadAllLines(finalOutputFilename));
             var tokens = new List<string>();
             var loops = 0;
             // A blank token marks a sentence boundary and is the only point where cancellation is

@@ -158,7 +158,7 @@ namespace ObtaRel.CoreTech.Interface
             {
                 throw new ArgumentNullException((fileName == null ? "fileName" : "tokens"), "Required argument is null or empty");
             }
-            else if (fileName.Attributes == FileAttributes.ReadOnly)
+            else if (fileName.Exists && (fileName.Attributes & FileAttributes.ReadOnly) == FileAttributes.ReadOnly)
             {
                 throw new ArgumentNullException(fileName.FullName + " is readonly. Cannot overwrite the file");
             }
@@ -238,10 +238,11 @@ namespace ObtaRel.CoreTech.Interface
             if (string.IsNullOrWhiteSpace(fileName))
                 return "";
 
-            // Replacement starts at index 3 so the colon in a drive prefix such as "C:\" survives.
+            // Replacement starts at index 3, or the end of a shorter name, so the colon in a drive
+            // prefix such as "C:\" survives.
             // It stops after 100 replacements. FullName resolves a relative name against the
             // current directory.
-            return new FileInfo(SharedUtils.s_removeFileChars.Replace(fileName, ".", 100, 3).Replace("?", "")).FullName;
+            return new FileInfo(SharedUtils.s_removeFileChars.Replace(fileName, ".", 100, Math.Min(3, fileName.Length)).Replace("?", "")).FullName;
         }
 
         public static void SerializeXML(string fileName, object xmlObject)

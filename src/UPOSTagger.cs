@@ -159,6 +159,7 @@ namespace ObtaRel.CoreTech.Interface
                 procMarmot.StartInfo = infoMarmot;
                 procMarmot.Start();
                 procMarmot.WaitForExit();
+                procMarmot.Dispose();
 
                 string scriptsPath = "./Scripts";
                 string convertersFilename = "script.[1]-[A-B]Conversion.exe";
@@ -174,6 +175,7 @@ namespace ObtaRel.CoreTech.Interface
                 procConcordance.StartInfo = infoConcordance;
                 procConcordance.Start();
                 procConcordance.WaitForExit();
+                procConcordance.Dispose();
             }
             else
             {
@@ -187,6 +189,7 @@ namespace ObtaRel.CoreTech.Interface
                 procMarmot.StartInfo = infoMarmot;
                 procMarmot.Start();
                 procMarmot.WaitForExit();
+                procMarmot.Dispose();
 
                 string scriptsPath = "./Scripts";
                 string convertersFilename = "script.[1]-[A-B]Conversion.exe";
@@ -195,21 +198,20 @@ namespace ObtaRel.CoreTech.Interface
                 ProcessStartInfo infoConcordance = new ProcessStartInfo();
                 infoConcordance.WindowStyle = ProcessWindowStyle.Hidden;
                 infoConcordance.FileName = convertersFullPath;
-                // These paths are unquoted, so names with spaces split into separate arguments.
-                infoConcordance.Arguments = " -i ./Temp/" + CoreTechNameString + "." + LanguageInfo.ToString() + ".marmot." + fileToProcess.Name + " -o ./Temp/timbl-formatted." + LanguageInfo.ToString() + ".txt -u \"" + resultFilename + "\"";
+                infoConcordance.Arguments = " -i \"./Temp/" + CoreTechNameString + "." + LanguageInfo.ToString() + ".marmot." + fileToProcess.Name + "\" -o ./Temp/timbl-formatted." + LanguageInfo.ToString() + ".txt -u \"" + resultFilename + "\"";
                 Console.WriteLine(infoConcordance.FileName + infoConcordance.Arguments);
                 procConcordance.StartInfo = infoConcordance;
                 procConcordance.Start();
                 procConcordance.WaitForExit();
+                procConcordance.Dispose();
             }
 
             // Empty and delete all remaining files in Temp.
             string[] tempFiles = Directory.GetFiles("./Temp");
             for (int i = 0; i < tempFiles.Length; i++)
                 File.Delete(tempFiles[i]);
-            // The list is recreated empty just before it is returned, so callers always receive an
-            // empty array; the annotation exists only in the written file.
-            m_taggedTokens = new List<string>();
+            // The tagged tokens are read back from the result file the converter wrote.
+            m_taggedTokens = new List<string>(File.ReadAllLines(resultFilename));
 
             if (WriteProgress != null) {
                 var ea = new CoreTechEventArgs(null);

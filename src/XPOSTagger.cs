@@ -157,6 +157,7 @@ namespace ObtaRel.CoreTech.Interface
                 procMarmot.StartInfo = infoMarmot;
                 procMarmot.Start();
                 procMarmot.WaitForExit();
+                procMarmot.Dispose();
 
                 string scriptsPath = "./Scripts";
                 string convertersFilename = "script.[1]-[A-B]Conversion.exe";
@@ -172,6 +173,7 @@ namespace ObtaRel.CoreTech.Interface
                 procConcordance.StartInfo = infoConcordance;
                 procConcordance.Start();
                 procConcordance.WaitForExit();
+                procConcordance.Dispose();
             }
             else
             {
@@ -185,6 +187,7 @@ namespace ObtaRel.CoreTech.Interface
                 procMarmot.StartInfo = infoMarmot;
                 procMarmot.Start();
                 procMarmot.WaitForExit();
+                procMarmot.Dispose();
 
                 string scriptsPath = "./Scripts";
                 string convertersFilename = "script.[1]-[A-B]Conversion.exe";
@@ -193,18 +196,19 @@ namespace ObtaRel.CoreTech.Interface
                 ProcessStartInfo infoConcordance = new ProcessStartInfo();
                 infoConcordance.WindowStyle = ProcessWindowStyle.Hidden;
                 infoConcordance.FileName = convertersFullPath;
-                infoConcordance.Arguments = " -i ./Temp/" + CoreTechNameString + "." + LanguageInfo.ToString() + ".marmot." + fileToProcess.Name + " -u \"" + resultFilename + "\"";
+                infoConcordance.Arguments = " -i \"./Temp/" + CoreTechNameString + "." + LanguageInfo.ToString() + ".marmot." + fileToProcess.Name + "\" -u \"" + resultFilename + "\"";
                 Console.WriteLine(infoConcordance.FileName + infoConcordance.Arguments);
                 procConcordance.StartInfo = infoConcordance;
                 procConcordance.Start();
                 procConcordance.WaitForExit();
+                procConcordance.Dispose();
             }
 
             // Empty and delete all remaining files in Temp.
             string[] tempFiles = Directory.GetFiles("./Temp");
             for (int i = 0; i < tempFiles.Length; i++)
                 File.Delete(tempFiles[i]);
-            m_taggedTokens = new List<string>();
+            m_taggedTokens = new List<string>(File.ReadAllLines(resultFilename));
             try
             {
                 int length = 0;

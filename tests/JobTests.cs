@@ -15,6 +15,13 @@ namespace ObtaRel.CoreTech.Interface.Tests
         }
 
         [Fact]
+        public void SentenceSplitsBeforeAQuoteAndNormalisesEnclitics()
+        {
+            Assert.Equal("Umfana uyahamba.|\u201cInja iyagijima.\u201d|Bheka 'n inja.",
+                Jobs.Run(CoreTechs.Sentenciser, "SentenceSeparator", "Umfana uyahamba. \u201cInja iyagijima.\u201d Bheka \u2019n inja."));
+        }
+
+        [Fact]
         public void TokenKeepsAbbreviationsInitialsDottedWordsAndEllipsesWhole()
         {
             Assert.Equal("Mnu.|J.|Zuma|ufike|e.g.|namhlanje|.||Inja|enkulu|iyagijima|.||Umfana|uyahamba|.||"
@@ -55,6 +62,19 @@ namespace ObtaRel.CoreTech.Interface.Tests
         {
             Assert.Equal("Umfana/Um[NPre1]-fana[NStem]|uyahamba/u[SC1]-ya[Pres]-hamba[VRoot]|./.[Punc]|",
                 Jobs.Run(CoreTechs.MT, "MorphAnalysis", "Umfana uyahamba."));
+        }
+
+        [Fact]
+        public void EachStageReturnsItsResultLinesForAFileNameWithASpace()
+        {
+            FileInfo input = new FileInfo(Jobs.NewInput("Inja iyagijima.", "my input.txt"));
+
+            Assert.Equal("Inja/NOUN|iyagijima/VERB|./PUNCT|", Jobs.Join(new UPOSTagger(Languages.ZU).ProcessFile(input, false, false, false)));
+            Assert.Equal("Inja/N09|iyagijima/V|./PUNC|", Jobs.Join(new XPOSTagger(Languages.ZU).ProcessFile(input, false, false, false)));
+            Assert.Equal("Inja/inja|iyagijima/gijima|./.|", Jobs.Join(new Lemmatizer(Languages.ZU).ProcessFile(input, false, false, false)));
+            Assert.Equal("Inja/In-ja|iyagijima/i-ya-gijima|./.|", Jobs.Join(new MorphDecomposer(Languages.ZU).ProcessFile(input, false, false, false)));
+            Assert.Equal("Inja/In[NPre9]-ja[NStem]|iyagijima/i[SC9]-ya[Pres]-gijima[VRoot]|./.[Punc]|", Jobs.Join(new MorphTagging(Languages.ZU).ProcessFile(input, false, false, false)));
+            Assert.Empty(Directory.GetFiles("./Temp"));
         }
 
         [Theory]

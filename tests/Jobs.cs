@@ -15,12 +15,12 @@ namespace ObtaRel.CoreTech.Interface.Tests
         public const string IsiZulu = "Mnu. J. Zuma ufike e.g. namhlanje. Inja enkulu iyagijima. Umfana uyahamba.\n"
             + "Bheka http://www.gov.za. Ngo-2010 (s)he and/or \"nini\" wami\u2026\n";
 
-        public static string NewInput(string text)
+        public static string NewInput(string text, string name = "input.txt")
         {
             Environment.CurrentDirectory = AppDomain.CurrentDomain.BaseDirectory;
             string folder = Path.Combine(Path.GetTempPath(), "coretech-" + Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(folder);
-            string input = Path.Combine(folder, "input.txt");
+            string input = Path.Combine(folder, name);
             File.WriteAllText(input, text);
             return input;
         }
@@ -44,8 +44,13 @@ namespace ObtaRel.CoreTech.Interface.Tests
 
         public static string Read(string fileName)
         {
+            return Join(File.ReadAllLines(fileName));
+        }
+
+        public static string Join(string[] lines)
+        {
             // Lines joined by "|", tabs shown as "/".
-            return string.Join("|", File.ReadAllLines(fileName)).Replace('\t', '/');
+            return string.Join("|", lines).Replace('\t', '/');
         }
     }
 }
