@@ -148,13 +148,13 @@ namespace ObtaRel.CoreTech.Interface
                 p.WaitForExit();
                 p.Dispose();
 
-                string LOCATION_OF_SCRIPTS1 = @"./Scripts";
-                string SCRIPT_TO_RUN1 = @"script.[1]-[A-B]Conversion.exe";
-                string file1 = Path.Combine(LOCATION_OF_SCRIPTS1, SCRIPT_TO_RUN1);
+                string LOCATION_OF_SCRIPTS = @"./Scripts";
+                string SCRIPT_TO_RUN = @"script.[1]-[A-B]Conversion.exe";
+                string file = Path.Combine(LOCATION_OF_SCRIPTS, SCRIPT_TO_RUN);
                 Process p1 = new Process();
                 ProcessStartInfo i1 = new ProcessStartInfo();
                 i1.WindowStyle = ProcessWindowStyle.Hidden;
-                i1.FileName = file1;
+                i1.FileName = file;
                 // This branch always writes the lemmas to the final file beside the input,
                 // regardless of switchStr.
                 i1.Arguments = " -i " + "\"" + marmotFormattedOutputFile + "\"" + " -o \"./Temp/timbl-formatted." + LanguageInfo.ToString() + ".txt\" -l \"" + fileToWrite + "\"";
@@ -181,13 +181,13 @@ namespace ObtaRel.CoreTech.Interface
                 p.WaitForExit();
                 p.Dispose();
 
-                string LOCATION_OF_SCRIPTS1 = @"./Scripts";
-                string SCRIPT_TO_RUN1 = @"script.[1]-[A-B]Conversion.exe";
-                string file1 = Path.Combine(LOCATION_OF_SCRIPTS1, SCRIPT_TO_RUN1);
+                string LOCATION_OF_SCRIPTS = @"./Scripts";
+                string SCRIPT_TO_RUN = @"script.[1]-[A-B]Conversion.exe";
+                string file = Path.Combine(LOCATION_OF_SCRIPTS, SCRIPT_TO_RUN);
                 Process p1 = new Process();
                 ProcessStartInfo i1 = new ProcessStartInfo();
                 i1.WindowStyle = ProcessWindowStyle.Hidden;
-                i1.FileName = file1;
+                i1.FileName = file;
                 i1.Arguments = switchStr;
                 System.Console.WriteLine(i1.FileName + i1.Arguments);
 

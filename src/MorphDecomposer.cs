@@ -199,7 +199,7 @@ namespace ObtaRel.CoreTech.Interface
             List<string> morphDecomposedTokens = new List<string>(File.ReadAllLines(printOutput || !morphTagger ? fileToWrite : outputFile));
             List<string> document = new List<string>();
 
-            int i2 = 0;
+            int loops = 0;
             // Groups lines into blank-separated documents. Cancellation is checked only at blank
             // lines.
             foreach (string line in taggedTokens)
@@ -218,14 +218,14 @@ namespace ObtaRel.CoreTech.Interface
 
                 // The counter restarts at 0 after passing 1000, so a "." is reported about every
                 // 1002 lines.
-                if (i2 > 1000 && WriteProgress != null)
+                if (loops > 1000 && WriteProgress != null)
                 {
                     CoreTechEventArgs arg = new CoreTechEventArgs(null);
                     arg.Message = ".";
                     WriteProgress(this, arg);
-                    i2 = 0;
+                    loops = 0;
                 }
-                i2++;
+                loops++;
             }
 
             if (WriteProgress != null)

@@ -153,19 +153,19 @@ namespace ObtaRel.CoreTech.Interface
                 string scriptsPath = "./Scripts";
                 string convertersFilename = "script.[3]-[D]Conversion.exe";
                 string convertersFullPath = Path.Combine(scriptsPath, convertersFilename);
-                Process procConcordance = new Process();
-                ProcessStartInfo infoConcordance = new ProcessStartInfo();
-                infoConcordance.WindowStyle = ProcessWindowStyle.Hidden;
-                infoConcordance.FileName = convertersFullPath;
+                Process procConverter = new Process();
+                ProcessStartInfo infoConverter = new ProcessStartInfo();
+                infoConverter.WindowStyle = ProcessWindowStyle.Hidden;
+                infoConverter.FileName = convertersFullPath;
                 // The converter needs the tagger's output, the formatted input and the language's
                 // lookup list under ./Main/Replacement-lists; it writes the final file given by
                 // -u.
-                infoConcordance.Arguments = " -i \"" + morphTaggerOutputFilename + "\" -t \"./Temp/marmot-formatted."+ LanguageInfo.ToString() +".txt\" -r ./Main/Replacement-lists/" + LanguageInfo.ToString() + "-lookup.txt -u \"" + finalOutputFilename + "\"";
-                Console.WriteLine(infoConcordance.FileName + infoConcordance.Arguments);
-                procConcordance.StartInfo = infoConcordance;
-                procConcordance.Start();
-                procConcordance.WaitForExit();
-                procConcordance.Dispose();
+                infoConverter.Arguments = " -i \"" + morphTaggerOutputFilename + "\" -t \"./Temp/marmot-formatted."+ LanguageInfo.ToString() +".txt\" -r ./Main/Replacement-lists/" + LanguageInfo.ToString() + "-lookup.txt -u \"" + finalOutputFilename + "\"";
+                Console.WriteLine(infoConverter.FileName + infoConverter.Arguments);
+                procConverter.StartInfo = infoConverter;
+                procConverter.Start();
+                procConverter.WaitForExit();
+                procConverter.Dispose();
             }
             else
             {
@@ -184,16 +184,16 @@ namespace ObtaRel.CoreTech.Interface
                 string scriptsPath = "./Scripts";
                 string convertersFilename = "script.[3]-[D]Conversion.exe";
                 string convertersFullPath = Path.Combine(scriptsPath, convertersFilename);
-                Process procConcordance = new Process();
-                ProcessStartInfo infoConcordance = new ProcessStartInfo();
-                infoConcordance.WindowStyle = ProcessWindowStyle.Hidden;
-                infoConcordance.FileName = convertersFullPath;
-                infoConcordance.Arguments = " -i \"" + morphTaggerOutputFilename + "\" -t ./Temp/marmot-formatted." + LanguageInfo.ToString() + ".txt -r ./Main/Replacement-lists/" + LanguageInfo.ToString() + "-lookup.txt -u \"" + finalOutputFilename + "\"";
-                Console.WriteLine(infoConcordance.FileName + infoConcordance.Arguments);
-                procConcordance.StartInfo = infoConcordance;
-                procConcordance.Start();
-                procConcordance.WaitForExit();
-                procConcordance.Dispose();
+                Process procConverter = new Process();
+                ProcessStartInfo infoConverter = new ProcessStartInfo();
+                infoConverter.WindowStyle = ProcessWindowStyle.Hidden;
+                infoConverter.FileName = convertersFullPath;
+                infoConverter.Arguments = " -i \"" + morphTaggerOutputFilename + "\" -t ./Temp/marmot-formatted." + LanguageInfo.ToString() + ".txt -r ./Main/Replacement-lists/" + LanguageInfo.ToString() + "-lookup.txt -u \"" + finalOutputFilename + "\"";
+                Console.WriteLine(infoConverter.FileName + infoConverter.Arguments);
+                procConverter.StartInfo = infoConverter;
+                procConverter.Start();
+                procConverter.WaitForExit();
+                procConverter.Dispose();
             }
             // Empty and delete all remaining files in Temp.
             string[] tempFiles = Directory.GetFiles("./Temp");

@@ -164,18 +164,18 @@ namespace ObtaRel.CoreTech.Interface
                 string scriptsPath = "./Scripts";
                 string convertersFilename = "script.[1]-[A-B]Conversion.exe";
                 string convertersFullPath = Path.Combine(scriptsPath, convertersFilename);
-                Process procConcordance = new Process();
-                ProcessStartInfo infoConcordance = new ProcessStartInfo();
-                infoConcordance.WindowStyle = ProcessWindowStyle.Hidden;
-                infoConcordance.FileName = convertersFullPath;
+                Process procConverter = new Process();
+                ProcessStartInfo infoConverter = new ProcessStartInfo();
+                infoConverter.WindowStyle = ProcessWindowStyle.Hidden;
+                infoConverter.FileName = convertersFullPath;
                 // This converter is also given an -o path in ./Temp, and the Temp cleanup below
                 // deletes that file.
-                infoConcordance.Arguments = @" -i """ + marmotTextPos + @""" -o ""./Temp/timbl-formatted." + LanguageInfo.ToString() + ".txt\" -u \"" + resultFilename + "\"";
-                Console.WriteLine(infoConcordance.FileName + infoConcordance.Arguments);
-                procConcordance.StartInfo = infoConcordance;
-                procConcordance.Start();
-                procConcordance.WaitForExit();
-                procConcordance.Dispose();
+                infoConverter.Arguments = @" -i """ + marmotTextPos + @""" -o ""./Temp/timbl-formatted." + LanguageInfo.ToString() + ".txt\" -u \"" + resultFilename + "\"";
+                Console.WriteLine(infoConverter.FileName + infoConverter.Arguments);
+                procConverter.StartInfo = infoConverter;
+                procConverter.Start();
+                procConverter.WaitForExit();
+                procConverter.Dispose();
             }
             else
             {
@@ -194,16 +194,16 @@ namespace ObtaRel.CoreTech.Interface
                 string scriptsPath = "./Scripts";
                 string convertersFilename = "script.[1]-[A-B]Conversion.exe";
                 string convertersFullPath = Path.Combine(scriptsPath, convertersFilename);
-                Process procConcordance = new Process();
-                ProcessStartInfo infoConcordance = new ProcessStartInfo();
-                infoConcordance.WindowStyle = ProcessWindowStyle.Hidden;
-                infoConcordance.FileName = convertersFullPath;
-                infoConcordance.Arguments = " -i \"./Temp/" + CoreTechNameString + "." + LanguageInfo.ToString() + ".marmot." + fileToProcess.Name + "\" -o ./Temp/timbl-formatted." + LanguageInfo.ToString() + ".txt -u \"" + resultFilename + "\"";
-                Console.WriteLine(infoConcordance.FileName + infoConcordance.Arguments);
-                procConcordance.StartInfo = infoConcordance;
-                procConcordance.Start();
-                procConcordance.WaitForExit();
-                procConcordance.Dispose();
+                Process procConverter = new Process();
+                ProcessStartInfo infoConverter = new ProcessStartInfo();
+                infoConverter.WindowStyle = ProcessWindowStyle.Hidden;
+                infoConverter.FileName = convertersFullPath;
+                infoConverter.Arguments = " -i \"./Temp/" + CoreTechNameString + "." + LanguageInfo.ToString() + ".marmot." + fileToProcess.Name + "\" -o ./Temp/timbl-formatted." + LanguageInfo.ToString() + ".txt -u \"" + resultFilename + "\"";
+                Console.WriteLine(infoConverter.FileName + infoConverter.Arguments);
+                procConverter.StartInfo = infoConverter;
+                procConverter.Start();
+                procConverter.WaitForExit();
+                procConverter.Dispose();
             }
 
             // Empty and delete all remaining files in Temp.

@@ -162,18 +162,18 @@ namespace ObtaRel.CoreTech.Interface
                 string scriptsPath = "./Scripts";
                 string convertersFilename = "script.[1]-[A-B]Conversion.exe";
                 string convertersFullPath = Path.Combine(scriptsPath, convertersFilename);
-                Process procConcordance = new Process();
-                ProcessStartInfo infoConcordance = new ProcessStartInfo();
-                infoConcordance.WindowStyle = ProcessWindowStyle.Hidden;
-                infoConcordance.FileName = convertersFullPath;
+                Process procConverter = new Process();
+                ProcessStartInfo infoConverter = new ProcessStartInfo();
+                infoConverter.WindowStyle = ProcessWindowStyle.Hidden;
+                infoConverter.FileName = convertersFullPath;
                 // This converter takes only the tagger output (-i) and the result path (-u), with
                 // no lookup list.
-                infoConcordance.Arguments = @" -i """ + marmotTextPos + @""" -u """ + resultFilename + @"""";
-                Console.WriteLine(infoConcordance.FileName + infoConcordance.Arguments);
-                procConcordance.StartInfo = infoConcordance;
-                procConcordance.Start();
-                procConcordance.WaitForExit();
-                procConcordance.Dispose();
+                infoConverter.Arguments = @" -i """ + marmotTextPos + @""" -u """ + resultFilename + @"""";
+                Console.WriteLine(infoConverter.FileName + infoConverter.Arguments);
+                procConverter.StartInfo = infoConverter;
+                procConverter.Start();
+                procConverter.WaitForExit();
+                procConverter.Dispose();
             }
             else
             {
@@ -192,16 +192,16 @@ namespace ObtaRel.CoreTech.Interface
                 string scriptsPath = "./Scripts";
                 string convertersFilename = "script.[1]-[A-B]Conversion.exe";
                 string convertersFullPath = Path.Combine(scriptsPath, convertersFilename);
-                Process procConcordance = new Process();
-                ProcessStartInfo infoConcordance = new ProcessStartInfo();
-                infoConcordance.WindowStyle = ProcessWindowStyle.Hidden;
-                infoConcordance.FileName = convertersFullPath;
-                infoConcordance.Arguments = " -i \"./Temp/" + CoreTechNameString + "." + LanguageInfo.ToString() + ".marmot." + fileToProcess.Name + "\" -u \"" + resultFilename + "\"";
-                Console.WriteLine(infoConcordance.FileName + infoConcordance.Arguments);
-                procConcordance.StartInfo = infoConcordance;
-                procConcordance.Start();
-                procConcordance.WaitForExit();
-                procConcordance.Dispose();
+                Process procConverter = new Process();
+                ProcessStartInfo infoConverter = new ProcessStartInfo();
+                infoConverter.WindowStyle = ProcessWindowStyle.Hidden;
+                infoConverter.FileName = convertersFullPath;
+                infoConverter.Arguments = " -i \"./Temp/" + CoreTechNameString + "." + LanguageInfo.ToString() + ".marmot." + fileToProcess.Name + "\" -u \"" + resultFilename + "\"";
+                Console.WriteLine(infoConverter.FileName + infoConverter.Arguments);
+                procConverter.StartInfo = infoConverter;
+                procConverter.Start();
+                procConverter.WaitForExit();
+                procConverter.Dispose();
             }
 
             // Empty and delete all remaining files in Temp.
