@@ -77,7 +77,6 @@ namespace ObtaRel.CoreTech.Interface
             if (Cancelled)
                 return new string[0];
 
-            string[] resultTokensA;
             if (WriteProgress != null) {
                 var ea = new CoreTechEventArgs(fileToProcess);
                 ea.Message = "Running Morphological Analyser: " + fileToProcess.FullName + Environment.NewLine;
@@ -85,11 +84,7 @@ namespace ObtaRel.CoreTech.Interface
             }
             // With printOutput set, the annotated file is written beside the input as
             // "MorphAnalysis.<language>.<input name>".
-            resultTokensA = RunTagger(taggedTokens, fileToProcess, printOutput);
-            if(!Cancelled && printOutput)
-                Path.Combine(fileToProcess.DirectoryName, CoreTechNameString + "." + LanguageInfo.ToString() + "." + fileToProcess.Name);
-
-            return resultTokensA;
+            return RunTagger(taggedTokens, fileToProcess, printOutput);
         }
         #endregion
 

@@ -65,7 +65,7 @@ namespace ObtaRel.CoreTech.Interface
             for (int i = 0; i < filesToProcess.Length; i++)
             {
                 taggedFilesForLang[i] = ProcessFile(filesToProcess[i], printOutput, morphTagger, morphDecomposer);
-                if (Cancelled == true)
+                if (Cancelled)
                     return new string[0][];
             }
 
@@ -89,19 +89,14 @@ namespace ObtaRel.CoreTech.Interface
             if (Cancelled)
                 return new string[0];
 
-            string[] resultTokensA;
             if (WriteProgress != null) {
                 var ea = new CoreTechEventArgs(fileToProcess);
                 ea.Message = "Running POS tagging: " + fileToProcess.FullName + Environment.NewLine;
                 WriteProgress(this, ea);
             }
-            resultTokensA = RunTagger(tokenisedTokens, fileToProcess, printOutput);
             // With printOutput set, the result file is "SimplifiedPOS.<language>.<input name>"
             // beside the input.
-            if (!Cancelled && printOutput == true)
-                Path.Combine(fileToProcess.DirectoryName, CoreTechNameString + "." + LanguageInfo.ToString() + "." + fileToProcess.Name);
-
-            return resultTokensA;
+            return RunTagger(tokenisedTokens, fileToProcess, printOutput);
         }
         #endregion
 
