@@ -390,7 +390,7 @@ namespace ObtaRel.CoreTech.Interface
         string tok_out = tokens[i];
         // A second pass over the joined tokens applies the same final-"." rules, now seeing the
         // line break tokens between sentences.
-        if(tok_out.EndsWith(".") == true)
+        if(tok_out.EndsWith("."))
         {
           string word = tok_out.Remove(tok_out.Length - 1);
 

@@ -43,11 +43,11 @@ namespace ObtaRel.CoreTech.Interface
 		public string MissingArguments()
 		{
 			StringBuilder missing = new StringBuilder();
-			if (this.Language == ObtaRel.CoreTech.Interface.Languages.NONE)
+			if (this.Language == Languages.NONE)
 			{
 				missing.AppendLine("\tLanguage");
 			}
-			if (this.CoreTechType == ObtaRel.CoreTech.Interface.CoreTechs.NONE)
+			if (this.CoreTechType == CoreTechs.NONE)
 			{
 				missing.AppendLine("\tCore Technology");
 			}

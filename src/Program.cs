@@ -49,7 +49,7 @@ namespace ObtaRel.CoreTech.Interface
                 ShowWindow(Process.GetCurrentProcess().MainWindowHandle, (Int32)WindowShowStyle.Hide);
                 Application.EnableVisualStyles();
                 Application.SetCompatibleTextRenderingDefault(false);
-                Application.Run(new ObtaRel.CoreTech.Interface.ToolsForm());
+                Application.Run(new ToolsForm());
             }
         }      
     }

@@ -257,7 +257,7 @@ namespace ObtaRel.CoreTech.Interface
 
             using (StreamWriter writer = new StreamWriter(RemoveInvalidFilenameChars(fileName)))
             {
-                System.Xml.Serialization.XmlSerializer serializer = new System.Xml.Serialization.XmlSerializer(objType);
+                XmlSerializer serializer = new XmlSerializer(objType);
 
                 serializer.Serialize(writer, xmlObject);
                 writer.Flush();
@@ -276,7 +276,7 @@ namespace ObtaRel.CoreTech.Interface
 
             using (StreamReader reader = new StreamReader(fileName.FullName))
             {
-                System.Xml.Serialization.XmlSerializer configSerializer = new System.Xml.Serialization.XmlSerializer(type);
+                XmlSerializer configSerializer = new XmlSerializer(type);
 
                 try
                 {
